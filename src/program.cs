@@ -1,0 +1,5 @@
+using System.Collections.Generic;
+
+internal class WordCounter {
+    internal static Dictionary<string, int> Counts;
+}

@@ -551,7 +551,7 @@ namespace Dashboard
             using (SolidBrush brush3 = new SolidBrush(Color.FromArgb(165, 183, 205)))
             {
                 g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString348(), Resources.StringTable.GetCachedString349()), font, brush2, (float)this.ListScaled(72), (float)this.ListScaled(8));
-                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString374(), Resources.StringTable.GetCachedString375()) + Resources.StringTable.GetCachedString376() + Localization.CurrentLanguageName(), font2, brush3, (float)this.ListScaled(74), (float)this.ListScaled(54));
+                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString374(), Resources.StringTable.GetCachedString375()) + Resources.StringTable.GetCachedString376() + Localization.CurrentLanguageName, font2, brush3, (float)this.ListScaled(74), (float)this.ListScaled(54));
             }
             GraphicsState gstate = g.Save();
             g.SetClip(listBounds, CombineMode.Intersect);
@@ -569,7 +569,7 @@ namespace Dashboard
                     g.DrawPath(pen2, path2);
                 }
             }
-            IList<Language> list = Localization.Languages();
+            IList<Language> list = Localization.Languages;
             for (int j = 0; j < list.Count; j++)
             {
                 this.PaintLanguageItem(g, listBounds, j, list[j]);
@@ -581,7 +581,7 @@ namespace Dashboard
         private void PaintLanguageItem(System.Drawing.Graphics g, System.Drawing.Rectangle listBounds, int index, Language language)
         {
             System.Drawing.Rectangle rect = this.LanguageItemBounds(listBounds, index);
-            bool selected = string.Equals(language.Code, Localization.CurrentLanguage(), StringComparison.OrdinalIgnoreCase);
+            bool selected = string.Equals(language.Code, Localization.CurrentLanguage, StringComparison.OrdinalIgnoreCase);
             if (selected)
             {
                 System.Drawing.Rectangle rect2 = rect;
@@ -660,7 +660,7 @@ namespace Dashboard
                     return;
                 }
                 System.Drawing.Rectangle listBounds = this.LanguageListBounds();
-                IList<Language> list = Localization.Languages();
+                IList<Language> list = Localization.Languages;
                 for (int i = 0; i < list.Count; i++)
                 {
                     System.Drawing.Rectangle rect2 = this.LanguageItemBounds(listBounds, i);
@@ -854,7 +854,7 @@ namespace Dashboard
 
         private int RowsPerColumn(int columns)
         {
-            return (Localization.Languages().Count + columns - 1) / columns;
+            return (Localization.Languages.Count + columns - 1) / columns;
         }
 
         private System.Drawing.Rectangle LanguageItemBounds(System.Drawing.Rectangle listBounds, int index)

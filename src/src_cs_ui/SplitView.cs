@@ -12,7 +12,7 @@ namespace Dashboard
         Action<MenuItem> menuItemChosen;
         Action viewportChanged;
         readonly DashboardPanel dashboardPanel = new DashboardPanel();
-        readonly ContentPanel contentPanel = new ContentPanel();
+        readonly DashboardPanel2 contentPanel = new DashboardPanel2();
         public void AddItemChosen(Action handler) { itemChosen += handler; }
         public void RemoveItemChosen(Action handler) { itemChosen -= handler; }
         public void AddItemSelected(Action handler) { itemSelected += handler; }
@@ -25,19 +25,19 @@ namespace Dashboard
         public void RemoveViewportChanged(Action handler) { viewportChanged -= handler; }
         public SplitView() {
             BackColor = Color.FromArgb(4,9,24);
-            contentPanel.ItemChosen += delegate(){ if(itemChosen!=null)itemChosen(); };
-            contentPanel.ViewportChanged += delegate(){ if(viewportChanged!=null)viewportChanged(); };
+            contentPanel.AddConfirmed(delegate(){ if(itemChosen!=null)itemChosen(); });
+            contentPanel.AddConfirmed(delegate(Size s){ if(viewportChanged!=null)viewportChanged(); });
             Controls.Add(contentPanel);
             dashboardPanel.ItemSelected += delegate(){ if(itemChosen!=null)itemChosen(); };
             dashboardPanel.PageChanged += delegate(){ if(itemSelected!=null)itemSelected(); };
             dashboardPanel.Closing += delegate(){ if(itemActivated!=null)itemActivated(); };
-            dashboardPanel.MenuItemChosen += delegate(MenuItem x){ if(menuItemChosen!=null)menuItemChosen(x); };
+            dashboardPanel.MenuItemClicked += delegate(MenuItem x){ if(menuItemChosen!=null)menuItemChosen(x); };
             Controls.Add(dashboardPanel);
             dashboardPanel.BringToFront();
             Resize += delegate(object sender, EventArgs e){ Layout2(); };
             Layout2();
         }
-        public void RedrawPanels() { dashboardPanel.Invalidate(); contentPanel.Redraw(); }
+        public void RedrawPanels() { dashboardPanel.Invalidate(); contentPanel.RefreshLayout(); }
         void Layout2() {
             int left = (int)Math.Round(69*Width/744.0);
             if(left<70) left=70;

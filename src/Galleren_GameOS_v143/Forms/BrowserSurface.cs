@@ -122,7 +122,7 @@ namespace IxnoMex
                     _back();
                 }
             };
-            _launcher.OpenRequested += delegate (global::Dashboard.MenuItem item) { if (_open != null) _open(item); };
+            _launcher.MenuItemClicked += delegate (global::Dashboard.MenuItem item) { if (_open != null) _open(item); };
             Controls.Add(_launcher);
             _launcher.BringToFront();
             this.Resize += delegate { LayoutSurface(); };
@@ -237,14 +237,14 @@ namespace IxnoMex
             {
                 CoreWebView2EnvironmentOptions options = new CoreWebView2EnvironmentOptions();
                 options.ExclusiveUserDataFolderAccess = true;
-                options.Language = global::Dashboard.Localization.CurrentCultureName();
+                options.Language = global::Dashboard.Localization.CurrentCultureName;
                 _environmentTask = CoreWebView2Environment.CreateAsync(null, root, options);
             }
             _environment = await _environmentTask;
             CoreWebView2ControllerOptions profileOptions = _environment.CreateCoreWebView2ControllerOptions();
             profileOptions.ProfileName = profile;
             profileOptions.IsInPrivateModeEnabled = false;
-            profileOptions.ScriptLocale = global::Dashboard.Localization.CurrentCultureName();
+            profileOptions.ScriptLocale = global::Dashboard.Localization.CurrentCultureName;
             await surface.EnsureCoreWebView2Async(_environment, profileOptions);
             surface.CoreWebView2.Settings.AreDefaultContextMenusEnabled = true;
             surface.CoreWebView2.Settings.AreDevToolsEnabled = false;

@@ -30,7 +30,7 @@ namespace Dashboard
                 if (!LicenseVerifier.VerifySignature(manifestBytes, signature)) return false;
                 var manifest = ParseManifest(manifestBytes);
                 if (manifest == null || CompareVersions(manifest.Version, StringTable.GetCachedString402()) <= 0) return false;
-                var directory = Path.Combine(Localization.DataDirectory(), StringTable.GetCachedString586());
+                var directory = Path.Combine(Localization.DataDirectory, StringTable.GetCachedString586());
                 Directory.CreateDirectory(directory);
                 var safeVersion = SanitizeVersion(manifest.Version);
                 var installerPath = Path.Combine(directory, StringTable.GetCachedString587() + safeVersion + StringTable.GetCachedString588());

@@ -122,7 +122,7 @@ namespace Dashboard {
 
                 Waypoint target = nearby[i].Target;
                 double offsetX = target.PositionX - fix.PosX;
-                double offsetZ = target.Radius - fix.PosZ;
+                double offsetZ = target.PositionZ - fix.PosZ;
                 int left = anchor.X + (int)Math.Round(offsetX * mapScale);
                 int top = anchor.Y + (int)Math.Round(offsetZ * mapScale);
                 int margin = 60;

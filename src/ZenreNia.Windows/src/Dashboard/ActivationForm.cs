@@ -175,7 +175,7 @@ namespace Dashboard
         private void ApplyResult(LicenseStatus result)
         {
             if (this.IsDisposed) return;
-            this.SetBusy(false, result.Code, result.Message);
+            this.SetBusy(false, result.Message, result.Code);
             if (!result.IsActivated)
             {
                 this.statusLabel.ForeColor = Color.FromArgb(255, 157, 92);
@@ -183,7 +183,7 @@ namespace Dashboard
             }
 
             this.Session = result.Session;
-            TimeSpan left = TimeSpan.FromSeconds(Math.Max(0L, result.Session.Lease.ExpiresAt - result.Session.Lease.IssuedAt));
+            TimeSpan left = TimeSpan.FromSeconds(Math.Max(0L, result.Session.Lease.EndUnix - result.Session.Lease.StartUnix));
             this.statusLabel.ForeColor = Color.FromArgb(88, 220, 144);
             this.statusLabel.Text = string.Format(System.Globalization.CultureInfo.CurrentCulture, Localization.Translate(Resources.StringTable.GetCachedString463(), Resources.StringTable.GetCachedString464()), (int)left.TotalHours, left.Minutes, left.Seconds);
             this.DialogResult = DialogResult.OK;

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Media;
 using System.Text;
@@ -7,28 +7,39 @@ using System.Threading;
 
 namespace Dashboard
 {
-    // One background worker plays the queued WAV files in order, at the saved volume.
+    // One background worker plays the queued WAV files in order, at the saved volume, and ends when the
+    // queue is empty; the next sound starts a new one.
     internal static class SoundQueue
     {
-        private static readonly BlockingCollection<string> Pending = new BlockingCollection<string>();
-        private static Thread worker;
+        private static readonly Queue<string> Pending = new Queue<string>();
+        private static bool playing;
 
         public static void Enqueue(string sound, string folder)
         {
-            Pending.Add(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder, sound));
             lock (Pending)
             {
-                if (worker != null)
+                Pending.Enqueue(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder, sound));
+                if (playing)
                     return;
-                worker = new Thread(PlayQueued) { IsBackground = true, Name = "SoundQueue" };
-                worker.Start();
+                playing = true;
             }
+            new Thread(PlayQueued) { IsBackground = true, Name = "SoundQueue" }.Start();
         }
 
         private static void PlayQueued()
         {
-            foreach (string path in Pending.GetConsumingEnumerable())
+            while (true)
             {
+                string path;
+                lock (Pending)
+                {
+                    if (Pending.Count == 0)
+                    {
+                        playing = false;
+                        return;
+                    }
+                    path = Pending.Dequeue();
+                }
                 try
                 {
                     using (MemoryStream stream = new MemoryStream(ApplyVolume(File.ReadAllBytes(path), VolumeSettings.GetVolume())))

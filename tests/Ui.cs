@@ -72,9 +72,13 @@ namespace ZenreNia.Tests
             Mouse(control, "MouseClick", rectangle.X + rectangle.Width / 2, rectangle.Y + rectangle.Height / 2);
         }
 
+        // The window hands an arrow key to OnKeyDown only when the control takes it as an input key;
+        // otherwise the form's dialog navigation takes it.
         public static void Key(Control control, Keys key)
         {
-            Call(control, "OnKeyDown", new KeyEventArgs(key));
+            bool arrow = key == Keys.Left || key == Keys.Right || key == Keys.Up || key == Keys.Down;
+            if (!arrow || (bool)Call(control, "IsInputKey", key))
+                Call(control, "OnKeyDown", new KeyEventArgs(key));
         }
 
         public static bool Pump(Func<bool> done, int milliseconds = 15000)

@@ -136,6 +136,11 @@ namespace Dashboard
             base.OnMouseCaptureChanged(e);
         }
 
+        protected override bool IsInputKey(Keys keyData)
+        {
+            return keyData == Keys.Left || keyData == Keys.Right || keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
+        }
+
         protected override void OnKeyDown(KeyEventArgs e)
         {
             int next = Value;

@@ -64,7 +64,7 @@ namespace ZenreNia.Tests
         }
 
         [Fact]
-        public void ResetAsync_AfterANavigation_LeavesNoSurfaceActive()
+        public void ResetAsync_AfterANavigation_LeavesNoSurfaceActive_AndTheAppsOpenAgain()
         {
             Ui.Start();
             BrowserSurface browser;
@@ -75,6 +75,8 @@ namespace ZenreNia.Tests
                 Assert.True(Ui.Pump(() => reset.IsCompleted));
                 Assert.Null(Ui.Field<WebView2>(browser, "_active"));
                 Assert.DoesNotContain(browser.Controls.OfType<WebView2>(), surface => surface.Visible);
+                WebView2 routes = Navigate(browser, App("Routes"));
+                Assert.Equal(new Uri("https://routes.zenrenia.example/"), routes.Source);
             }
         }
     }

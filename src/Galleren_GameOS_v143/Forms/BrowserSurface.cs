@@ -15,11 +15,11 @@ namespace IxnoMex
         private Action _close;
         private Action<global::Dashboard.MenuItem> _open;
         private readonly global::Dashboard.DashboardPanel _launcher;
-        private readonly WebView2 _web;
-        private readonly WebView2 _dashboards;
-        private readonly WebView2 _psu;
-        private readonly WebView2 _community;
-        private readonly WebView2 _routes;
+        private WebView2 _web;
+        private WebView2 _dashboards;
+        private WebView2 _psu;
+        private WebView2 _community;
+        private WebView2 _routes;
         private CoreWebView2Environment _environment;
         private Task<CoreWebView2Environment> _environmentTask;
         private Task _webEnsureTask;
@@ -191,6 +191,17 @@ namespace IxnoMex
             Dispose(_psu);
             Dispose(_community);
             Dispose(_routes);
+            _web = new WebView2();
+            _dashboards = new WebView2();
+            _psu = new WebView2();
+            _community = new WebView2();
+            _routes = new WebView2();
+            foreach (WebView2 view in new[] { _web, _dashboards, _psu, _community, _routes })
+            {
+                Style(view);
+                Controls.Add(view);
+            }
+            LayoutSurface();
             await Task.Delay(500);
             _webEnsureTask = null;
             _dashboardEnsureTask = null;

@@ -386,5 +386,13 @@ namespace Dashboard {
         private void OnRefreshTimerTick(object sender, EventArgs e) {
             this.RefreshView();
         }
+
+        protected override void Dispose(bool disposing) {
+            if (disposing) {
+                this.refreshTimer.Dispose();
+            }
+
+            base.Dispose(disposing);
+        }
     }
 }

@@ -53,6 +53,9 @@ namespace Dashboard {
                     }
                 }
             } catch (SocketException) {
+                lock (fixLock) {
+                    worker = null;
+                }
             }
         }
     }

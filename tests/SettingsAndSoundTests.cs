@@ -43,15 +43,15 @@ namespace ZenreNia.Tests
             using (SplitView2 view = new SplitView2 { Size = new Size(1280, 800) })
             {
                 DashboardPanel2 page = Page(view);
-                Rectangle slider = (Rectangle)Ui.Call(page, "SliderBounds", Ui.Call(page, "LimitSectionBounds"));
+                Rectangle slider = (Rectangle)Ui.Call(page, "SliderBounds", Ui.Call(page, "BrightnessSectionBounds"));
                 int y = slider.Y + slider.Height / 2;
                 Ui.Mouse(page, "MouseDown", slider.X + slider.Width / 2, y);
-                Assert.Equal(55, SettingsStore.ItemLimit());
+                Assert.Equal(55, SettingsStore.Brightness());
                 Ui.Mouse(page, "MouseMove", slider.Right + 300, y);
                 Ui.Mouse(page, "MouseUp", slider.Right + 300, y);
-                Assert.Equal(100, SettingsStore.ItemLimit());
+                Assert.Equal(100, SettingsStore.Brightness());
                 Ui.Mouse(page, "MouseDown", slider.X - 8, y);
-                Assert.Equal(10, SettingsStore.ItemLimit());
+                Assert.Equal(10, SettingsStore.Brightness());
             }
         }
 

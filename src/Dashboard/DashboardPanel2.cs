@@ -12,7 +12,7 @@ namespace Dashboard
         private Action confirmed;
         private Action<System.Drawing.Size> sizeConfirmed;
         private bool showLanguages;
-        private bool draggingLimit;
+        private bool draggingBrightness;
         private int languageScroll;
         private readonly System.Windows.Forms.NumericUpDown widthInput;
         private readonly System.Windows.Forms.NumericUpDown heightInput;
@@ -361,7 +361,7 @@ namespace Dashboard
             int dividerX = rect.Left + rect.Width * 45 / 100;
             using (Pen pen2 = new Pen(Color.FromArgb(48, 207, 217, 230), 1f))
                 g.DrawLine(pen2, dividerX, rect.Top + this.Scaled(18), dividerX, rect.Bottom - this.Scaled(18));
-            this.PaintLimitSection(g);
+            this.PaintBrightnessSection(g);
             this.PaintSizeSection(g);
         }
 
@@ -469,12 +469,12 @@ namespace Dashboard
             return new System.Drawing.Rectangle(bounds.Right - this.Scaled(48), bounds.Top, this.Scaled(48), bounds.Height);
         }
 
-        private void PaintLimitSection(System.Drawing.Graphics g)
+        private void PaintBrightnessSection(System.Drawing.Graphics g)
         {
-            System.Drawing.Rectangle section = this.LimitSectionBounds();
+            System.Drawing.Rectangle section = this.BrightnessSectionBounds();
             System.Drawing.Rectangle rect = this.SliderBounds(section);
-            int limit = SettingsStore.ItemLimit();
-            double ratio = (double)(limit - SettingsStore.LowerItemLimit()) / (double)(SettingsStore.UpperItemLimit() - SettingsStore.LowerItemLimit());
+            int brightness = SettingsStore.Brightness();
+            double ratio = (double)(brightness - SettingsStore.MinimumBrightness()) / (double)(SettingsStore.MaximumBrightness() - SettingsStore.MinimumBrightness());
             int fillWidth = Math.Max(1, (int)Math.Round((double)rect.Width * ratio));
             System.Drawing.Rectangle rect2 = new System.Drawing.Rectangle(rect.Left, rect.Top, fillWidth, rect.Height);
             int knobX = rect.Left + fillWidth;
@@ -484,7 +484,7 @@ namespace Dashboard
             using (SolidBrush brush2 = new SolidBrush(Color.FromArgb(171, 187, 208)))
             {
                 g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString370(), Resources.StringTable.GetCachedString371()), font, brush, (float)section.Left, (float)section.Top);
-                g.DrawString(limit.ToString(CultureInfo.InvariantCulture) + Resources.StringTable.GetCachedString303(), font2, brush2, (float)(section.Right - this.Scaled(88)), (float)(section.Top + this.Scaled(1)));
+                g.DrawString(brightness.ToString(CultureInfo.InvariantCulture) + Resources.StringTable.GetCachedString303(), font2, brush2, (float)(section.Right - this.Scaled(88)), (float)(section.Top + this.Scaled(1)));
             }
             using (GraphicsPath path = GraphicsHelpers.RoundedRectPath(rect, rect.Height / 2))
             using (SolidBrush brush3 = new SolidBrush(Color.FromArgb(61, 72, 89)))
@@ -761,43 +761,43 @@ namespace Dashboard
             {
                 return;
             }
-            System.Drawing.Rectangle slider = this.SliderBounds(this.LimitSectionBounds());
+            System.Drawing.Rectangle slider = this.SliderBounds(this.BrightnessSectionBounds());
             slider.Inflate(this.Scaled(12), this.Scaled(12));
             if (!slider.Contains(e.Location))
             {
                 return;
             }
-            this.draggingLimit = true;
+            this.draggingBrightness = true;
             this.Capture = true;
-            this.SetLimitFromX(e.X);
+            this.SetBrightnessFromX(e.X);
         }
 
         private void OnMouseMoved(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            if (this.draggingLimit)
+            if (this.draggingBrightness)
             {
-                this.SetLimitFromX(e.X);
+                this.SetBrightnessFromX(e.X);
             }
         }
 
         private void OnMouseReleased(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            if (!this.draggingLimit)
+            if (!this.draggingBrightness)
             {
                 return;
             }
-            this.SetLimitFromX(e.X);
-            this.draggingLimit = false;
+            this.SetBrightnessFromX(e.X);
+            this.draggingBrightness = false;
             this.Capture = false;
         }
 
-        private void SetLimitFromX(int x)
+        private void SetBrightnessFromX(int x)
         {
-            System.Drawing.Rectangle slider = this.SliderBounds(this.LimitSectionBounds());
+            System.Drawing.Rectangle slider = this.SliderBounds(this.BrightnessSectionBounds());
             double ratio = Math.Max(0.0, Math.Min(1.0, (double)(x - slider.Left) / (double)slider.Width));
-            int limit = SettingsStore.LowerItemLimit() + (int)Math.Round(ratio * (double)(SettingsStore.UpperItemLimit() - SettingsStore.LowerItemLimit()));
-            SettingsStore.SetItemLimit(limit);
-            this.Invalidate(this.LimitSectionBounds());
+            int brightness = SettingsStore.MinimumBrightness() + (int)Math.Round(ratio * (double)(SettingsStore.MaximumBrightness() - SettingsStore.MinimumBrightness()));
+            SettingsStore.SetBrightness(brightness);
+            this.Invalidate(this.BrightnessSectionBounds());
         }
 
         private void SelectLanguage(string code)
@@ -884,7 +884,7 @@ namespace Dashboard
             return new System.Drawing.Rectangle(margin, rows.Bottom + this.Scaled(76), Math.Max(this.Scaled(500), this.Width - margin * 2), this.Scaled(208));
         }
 
-        private System.Drawing.Rectangle LimitSectionBounds()
+        private System.Drawing.Rectangle BrightnessSectionBounds()
         {
             System.Drawing.Rectangle card = this.SettingsCardBounds();
             int dividerX = card.Left + card.Width * 45 / 100;

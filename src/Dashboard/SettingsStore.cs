@@ -73,24 +73,24 @@ namespace Dashboard
             return kept;
         }
 
-        public static int ItemLimit()
+        public static int Brightness()
         {
-            return Clamp(Load().Brightness, LowerItemLimit(), UpperItemLimit());
+            return Clamp(Load().Brightness, MinimumBrightness(), MaximumBrightness());
         }
 
-        public static int LowerItemLimit()
+        public static int MinimumBrightness()
         {
             return 10;
         }
 
-        public static int UpperItemLimit()
+        public static int MaximumBrightness()
         {
             return 100;
         }
 
-        public static void SetItemLimit(int limit)
+        public static void SetBrightness(int brightness)
         {
-            int kept = Clamp(limit, LowerItemLimit(), UpperItemLimit());
+            int kept = Clamp(brightness, MinimumBrightness(), MaximumBrightness());
             Change(values => values.Brightness = kept);
         }
 

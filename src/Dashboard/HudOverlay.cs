@@ -129,7 +129,7 @@ namespace Dashboard {
                 left = Math.Max(margin, Math.Min(Width - margin, left));
                 top = Math.Max(70, Math.Min(Height - 96, top));
 
-                marker.SetNumber(target.Priority);
+                marker.SetNumber(target.SpeedLimit);
                 marker.SetHighlighted(i == 0);
                 marker.Location = new Point(left - marker.Width / 2, top - marker.Height + 10);
                 marker.Visible = true;
@@ -166,7 +166,7 @@ namespace Dashboard {
         private void DrawSpeedPanel(Graphics graphics, NearbyResult result) {
             int left = Math.Max(Width - 128, 520);
             int top = 74;
-            int limit = result.Target.Priority > 0 ? result.Target.Priority : 50;
+            int limit = result.Target.SpeedLimit > 0 ? result.Target.SpeedLimit : 50;
             Color accent = GetDistanceColor(result.Distance);
 
             Rectangle badge = new Rectangle(left, top, 78, 78);
@@ -227,8 +227,8 @@ namespace Dashboard {
             }
 
             string text = result.Target.Name;
-            if (result.Target.Priority > 0) {
-                text += Resources.StringTable.GetCachedString313() + result.Target.Priority + Resources.StringTable.GetCachedString314();
+            if (result.Target.SpeedLimit > 0) {
+                text += Resources.StringTable.GetCachedString313() + result.Target.SpeedLimit + Resources.StringTable.GetCachedString314();
             }
 
             using (Font font = GraphicsHelpers.CreateFont(Resources.StringTable.GetCachedString104(), 14))

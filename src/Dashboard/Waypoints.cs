@@ -9,7 +9,7 @@ namespace Dashboard {
         public double PositionX;
         public double PositionZ;
         public double Radius;
-        public int Priority;
+        public int SpeedLimit;
     }
 
     internal sealed class PositionFix {
@@ -70,10 +70,10 @@ namespace Dashboard {
             foreach (string line in lines) {
                 string[] parts = line.Split(';');
                 double x, z, radius;
-                int priority;
+                int speedLimit;
                 if (parts.Length == 5 && parts[0].Trim().Length > 0 && TryParseNumber(parts[1], out x) && TryParseNumber(parts[2], out z) && TryParseNumber(parts[3], out radius)
-                    && int.TryParse(parts[4].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out priority)) {
-                    waypoints.Add(new Waypoint { Name = parts[0].Trim(), PositionX = x, PositionZ = z, Radius = radius, Priority = priority });
+                    && int.TryParse(parts[4].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out speedLimit)) {
+                    waypoints.Add(new Waypoint { Name = parts[0].Trim(), PositionX = x, PositionZ = z, Radius = radius, SpeedLimit = speedLimit });
                 }
             }
             return waypoints;

@@ -164,20 +164,20 @@ namespace Dashboard
         public readonly string Label;
         public readonly Color AccentColor;
         public readonly string ImageFileName;
-        public readonly string Subtitle;
+        public readonly string Url;
         private Image image;
         private bool imageLoaded;
 
-        public MenuItem(string id, string label, Color accentColor, string imageFileName, string subtitle = null)
+        public MenuItem(string id, string label, Color accentColor, string imageFileName, string url = null)
         {
             Id = id;
             Label = label;
             AccentColor = accentColor;
             ImageFileName = imageFileName;
-            Subtitle = subtitle;
+            Url = url;
         }
 
-        public string ResolveValue()
+        public string ResolveTitle()
         {
             if (string.Equals(Id, StringTable.GetCachedString34(), StringComparison.OrdinalIgnoreCase))
                 return Localization.Translate(StringTable.GetCachedString34(), StringTable.GetCachedString297());

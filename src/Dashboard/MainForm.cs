@@ -67,7 +67,7 @@ namespace Dashboard
 
         private async void Open(MenuItem item)
         {
-            Text = item.ResolveValue();
+            Text = item.ResolveTitle();
             if (string.Equals(item.Id, StringTable.GetCachedString34(), StringComparison.OrdinalIgnoreCase))
             {
                 ShowPage(settings);

@@ -132,7 +132,7 @@ namespace IxnoMex
         public async Task NavigateAsync(global::Dashboard.MenuItem item)
         {
             WebView2 target = ResolveSurface(item);
-            if (target == null || string.IsNullOrEmpty(item.Subtitle)) return;
+            if (target == null || string.IsNullOrEmpty(item.Url)) return;
       int generation = ++_generation;
             WebView2 previous = _active;
             bool switching = !object.ReferenceEquals(previous, target);
@@ -146,7 +146,7 @@ namespace IxnoMex
             }
             await EnsureSurfaceAsync(target);
             if (generation != _generation || target.CoreWebView2 == null) return;
-            Uri url = new Uri(item.Subtitle);
+            Uri url = new Uri(item.Url);
             if (target.Source == null || target.Source.Host != url.Host) target.Source = url;
             _active = target;
             LayoutSurface();

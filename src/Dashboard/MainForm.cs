@@ -34,7 +34,7 @@ namespace Dashboard
             browser.Resize += delegate { LayoutHud(); };
             browser.OpenRequested += Open;
             settings.AddMenuItemSelected(Open);
-            browser.AddNavigateHandler(ShowHome);
+            browser.AddBackHandler(ShowHome);
             settings.AddContentResized(ShowHome);
             sound.Confirmed += ShowHome;
             settings.AddContentRefreshed(delegate { settings.Redraw(); browser.Refresh(); Invalidate(true); });

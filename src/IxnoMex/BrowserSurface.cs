@@ -17,27 +17,27 @@ namespace IxnoMex
         private readonly global::Dashboard.DashboardPanel _launcher;
         private WebView2 _web;
         private WebView2 _dashboards;
-        private WebView2 _psu;
+        private WebView2 _status;
         private WebView2 _community;
         private WebView2 _routes;
         private CoreWebView2Environment _environment;
         private Task<CoreWebView2Environment> _environmentTask;
         private Task _webEnsureTask;
         private Task _dashboardEnsureTask;
-        private Task _psuEnsureTask;
+        private Task _statusEnsureTask;
         private Task _communityEnsureTask;
         private Task _routesEnsureTask;
         private WebView2 _active;
         private int _generation;
 
-        public void AddNavigateHandler(Action handler)
+        public void AddBackHandler(Action handler)
         {
             Action current;
             do { current = _back; }
             while (!object.ReferenceEquals(System.Threading.Interlocked.CompareExchange(ref _back, (Action)Delegate.Combine(current, handler), current), current));
         }
 
-        public void RemoveNavigateHandler(Action handler)
+        public void RemoveBackHandler(Action handler)
         {
             Action current;
             do { current = _back; }
@@ -94,17 +94,17 @@ namespace IxnoMex
             _launcher = new global::Dashboard.DashboardPanel();
             _web = new WebView2();
             _dashboards = new WebView2();
-            _psu = new WebView2();
+            _status = new WebView2();
             _community = new WebView2();
             _routes = new WebView2();
             Style(_web);
             Style(_dashboards);
-            Style(_psu);
+            Style(_status);
             Style(_community);
             Style(_routes);
             Controls.Add(_web);
             Controls.Add(_dashboards);
-            Controls.Add(_psu);
+            Controls.Add(_status);
             Controls.Add(_community);
             Controls.Add(_routes);
             _launcher.Width = 74;
@@ -141,7 +141,7 @@ namespace IxnoMex
                 HideAll();
                 _active = null;
         _launcher.BringToFront();
-        await HideSurfaceAsync(previous);
+        await PauseMediaAsync(previous);
                 if (generation != _generation) return;
             }
             await EnsureSurfaceAsync(target);
@@ -155,16 +155,16 @@ namespace IxnoMex
         _launcher.BringToFront();
         }
 
-        public async Task WarmUpAsync()
+        public async Task PauseAllMediaAsync()
         {
-            await HideSurfaceAsync(_web);
-            await HideSurfaceAsync(_dashboards);
-            await HideSurfaceAsync(_psu);
-            await HideSurfaceAsync(_community);
-            await HideSurfaceAsync(_routes);
+            await PauseMediaAsync(_web);
+            await PauseMediaAsync(_dashboards);
+            await PauseMediaAsync(_status);
+            await PauseMediaAsync(_community);
+            await PauseMediaAsync(_routes);
         }
 
-        private static async Task HideSurfaceAsync(WebView2 webView)
+        private static async Task PauseMediaAsync(WebView2 webView)
         {
             if (webView == null || webView.CoreWebView2 == null) return;
             try
@@ -185,18 +185,18 @@ namespace IxnoMex
         {
             if (_environmentTask == null) return;
             _generation++;
-            await WarmUpAsync();
+            await PauseAllMediaAsync();
             Dispose(_web);
             Dispose(_dashboards);
-            Dispose(_psu);
+            Dispose(_status);
             Dispose(_community);
             Dispose(_routes);
             _web = new WebView2();
             _dashboards = new WebView2();
-            _psu = new WebView2();
+            _status = new WebView2();
             _community = new WebView2();
             _routes = new WebView2();
-            foreach (WebView2 view in new[] { _web, _dashboards, _psu, _community, _routes })
+            foreach (WebView2 view in new[] { _web, _dashboards, _status, _community, _routes })
             {
                 Style(view);
                 Controls.Add(view);
@@ -205,7 +205,7 @@ namespace IxnoMex
             await Task.Delay(500);
             _webEnsureTask = null;
             _dashboardEnsureTask = null;
-            _psuEnsureTask = null;
+            _statusEnsureTask = null;
             _communityEnsureTask = null;
             _routesEnsureTask = null;
             _environmentTask = null;
@@ -225,10 +225,10 @@ namespace IxnoMex
                 if (_dashboardEnsureTask == null) { _dashboardEnsureTask = EnsureAsync(_dashboards, global::Resources.StringTable.GetCachedString49()); }
                 return _dashboardEnsureTask;
             }
-            if (object.ReferenceEquals(surface, _psu))
+            if (object.ReferenceEquals(surface, _status))
             {
-                if (_psuEnsureTask == null) { _psuEnsureTask = EnsureAsync(_psu, global::Resources.StringTable.GetCachedString377()); }
-                return _psuEnsureTask;
+                if (_statusEnsureTask == null) { _statusEnsureTask = EnsureAsync(_status, global::Resources.StringTable.GetCachedString377()); }
+                return _statusEnsureTask;
             }
             if (object.ReferenceEquals(surface, _community))
             {
@@ -271,7 +271,7 @@ namespace IxnoMex
             if (item == null) return null;
             if (string.Equals(item.Id, global::Resources.StringTable.GetCachedString45(), StringComparison.OrdinalIgnoreCase)) return _web;
             if (string.Equals(item.Id, global::Resources.StringTable.GetCachedString49(), StringComparison.OrdinalIgnoreCase)) return _dashboards;
-            if (string.Equals(item.Id, global::Resources.StringTable.GetCachedString54(), StringComparison.OrdinalIgnoreCase)) return _psu;
+            if (string.Equals(item.Id, global::Resources.StringTable.GetCachedString54(), StringComparison.OrdinalIgnoreCase)) return _status;
             if (string.Equals(item.Id, global::Resources.StringTable.GetCachedString57(), StringComparison.OrdinalIgnoreCase)) return _community;
             if (string.Equals(item.Id, global::Resources.StringTable.GetCachedString60(), StringComparison.OrdinalIgnoreCase)) return _routes;
             return null;
@@ -287,7 +287,7 @@ namespace IxnoMex
         {
             _web.Visible = false;
             _dashboards.Visible = false;
-            _psu.Visible = false;
+            _status.Visible = false;
             _community.Visible = false;
             _routes.Visible = false;
         }
@@ -322,7 +322,7 @@ namespace IxnoMex
             Rectangle area = new Rectangle(launcherWidth, 0, Math.Max(1, Width - launcherWidth), Math.Max(1, Height));
             _web.Bounds = area;
             _dashboards.Bounds = area;
-            _psu.Bounds = area;
+            _status.Bounds = area;
             _community.Bounds = area;
             _routes.Bounds = area;
         }

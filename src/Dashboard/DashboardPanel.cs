@@ -12,7 +12,7 @@ namespace Dashboard
 {
     internal sealed class DashboardPanel : Control
     {
-        public event Action ItemSelected;
+        public event Action HomeClicked;
         public event Action PageChanged;
         public event Action Refreshed;
         public event Action Closing;
@@ -110,8 +110,8 @@ namespace Dashboard
         {
             if (GetBottomButtonRect().Contains(e.Location))
             {
-                if (ItemSelected != null)
-                    ItemSelected();
+                if (HomeClicked != null)
+                    HomeClicked();
                 return;
             }
             List<MenuItem> items = ServiceCatalog.BuildDisplayList();

@@ -35,7 +35,7 @@ namespace Dashboard
             browser.OpenRequested += Open;
             settings.AddMenuItemSelected(Open);
             browser.AddBackHandler(ShowHome);
-            settings.AddContentResized(ShowHome);
+            settings.AddHomeClicked(ShowHome);
             sound.Confirmed += ShowHome;
             settings.AddContentRefreshed(delegate { settings.Redraw(); browser.Refresh(); Invalidate(true); });
             settings.AddContentSizeChanged(delegate (Size size) { ClientSize = size; });

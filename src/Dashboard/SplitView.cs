@@ -28,7 +28,7 @@ namespace Dashboard
             contentPanel.AddConfirmed(delegate(){ if(itemChosen!=null)itemChosen(); });
             contentPanel.AddConfirmed(delegate(Size s){ if(viewportChanged!=null)viewportChanged(); });
             Controls.Add(contentPanel);
-            dashboardPanel.ItemSelected += delegate(){ if(itemChosen!=null)itemChosen(); };
+            dashboardPanel.HomeClicked += delegate(){ if(itemChosen!=null)itemChosen(); };
             dashboardPanel.PageChanged += delegate(){ if(itemSelected!=null)itemSelected(); };
             dashboardPanel.Closing += delegate(){ if(itemActivated!=null)itemActivated(); };
             dashboardPanel.MenuItemClicked += delegate(MenuItem x){ if(menuItemChosen!=null)menuItemChosen(x); };

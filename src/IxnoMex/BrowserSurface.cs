@@ -108,7 +108,7 @@ namespace IxnoMex
             Controls.Add(_community);
             Controls.Add(_routes);
             _launcher.Width = 74;
-            _launcher.ItemSelected += delegate { var h = _back; if (h != null) h(); };
+            _launcher.HomeClicked += delegate { var h = _back; if (h != null) h(); };
             _launcher.PageChanged += delegate { var h = _minimize; if (h != null) h(); };
             _launcher.Closing += delegate { var h = _close; if (h != null) h(); };
             _launcher.Refreshed += delegate

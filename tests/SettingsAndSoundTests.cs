@@ -103,7 +103,7 @@ namespace ZenreNia.Tests
                 Ui.Key(panel, Keys.End);
                 for (int step = 0; step < 10; step++)
                     Ui.Key(panel, Keys.Left);
-                Rectangle button = (Rectangle)Ui.Call(panel, "GetMuteRect");
+                Rectangle button = (Rectangle)Ui.Call(panel, "GetTestSoundRect");
                 Ui.Mouse(panel, "MouseDown", button.X + 10, button.Y + 10);
             }
             byte[] tone = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sounds", "test-tone.wav"));

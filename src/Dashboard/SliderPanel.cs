@@ -36,7 +36,7 @@ namespace Dashboard
             using (SolidBrush header = new SolidBrush(Color.FromArgb(24, 27, 33)))
                 g.FillRectangle(header, 0, 0, Width, 112);
 
-            this.DrawSpeaker(g);
+            this.DrawBackButton(g);
 
             using (Font titleFont = GraphicsHelpers.CreateFont(StringTable.GetCachedString104(), 26f))
             using (Font subtitleFont = GraphicsHelpers.CreateFont(StringTable.GetCachedString29(), 12f))
@@ -67,7 +67,7 @@ namespace Dashboard
             }
 
             this.DrawSlider(g);
-            this.DrawControls(g);
+            this.DrawTestSoundButton(g);
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
@@ -84,7 +84,7 @@ namespace Dashboard
                 return;
             }
 
-            if (this.GetMuteRect().Contains(e.Location))
+            if (this.GetTestSoundRect().Contains(e.Location))
             {
                 this.Commit();
                 SoundQueue.Enqueue(StringTable.GetCachedString304(), StringTable.GetCachedString24());
@@ -179,7 +179,7 @@ namespace Dashboard
             e.Handled = true;
         }
 
-        private void DrawSpeaker(Graphics g)
+        private void DrawBackButton(Graphics g)
         {
             Rectangle icon = this.GetBackRect();
             using (SolidBrush circle = new SolidBrush(Color.FromArgb(48, 53, 62)))
@@ -229,9 +229,9 @@ namespace Dashboard
             }
         }
 
-        private void DrawControls(Graphics g)
+        private void DrawTestSoundButton(Graphics g)
         {
-            Rectangle rect = this.GetMuteRect();
+            Rectangle rect = this.GetTestSoundRect();
             using (SolidBrush buttonBrush = new SolidBrush(Color.FromArgb(43, 48, 57)))
             using (GraphicsPath path = GraphicsHelpers.RoundedRectPath(rect, 8))
                 g.FillPath(buttonBrush, path);
@@ -295,7 +295,7 @@ namespace Dashboard
             return new Rectangle(28, 30, 48, 48);
         }
 
-        private Rectangle GetMuteRect()
+        private Rectangle GetTestSoundRect()
         {
             Rectangle card = this.GetCard();
             return new Rectangle(card.Right - 184, card.Bottom + 28, 184, 52);

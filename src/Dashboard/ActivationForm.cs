@@ -413,7 +413,7 @@ namespace Dashboard
                 try
                 {
                     System.IO.Directory.CreateDirectory(Localization.DataDirectory);
-                    System.IO.File.WriteAllText(Localization.SettingsFilePath, id, new System.Text.UTF8Encoding(false));
+                    System.IO.File.WriteAllText(Localization.LanguageFilePath, id, new System.Text.UTF8Encoding(false));
                 }
                 catch
                 {
@@ -441,7 +441,7 @@ namespace Dashboard
             }
         }
 
-        private static string SettingsFilePath
+        private static string LanguageFilePath
         {
             get { return Path.Combine(Localization.DataDirectory, Resources.StringTable.GetCachedString496()); }
         }
@@ -503,7 +503,7 @@ namespace Dashboard
                 Localization.currentCode = Localization.DetectSystemLanguage();
                 try
                 {
-                    string path = Localization.SettingsFilePath;
+                    string path = Localization.LanguageFilePath;
                     if (!System.IO.File.Exists(path))
                     {
                         string legacy = System.IO.Path.Combine(

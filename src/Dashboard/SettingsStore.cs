@@ -99,7 +99,7 @@ namespace Dashboard
             Change(values => values.Pinned.Clear());
         }
 
-        public static string SecondaryFilePath()
+        public static string BrowserDataPath()
         {
             return Path.Combine(Localization.DataDirectory, LicenseConstants.GetStorageName());
         }

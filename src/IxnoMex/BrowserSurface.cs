@@ -242,7 +242,7 @@ namespace IxnoMex
         private async Task EnsureAsync(WebView2 surface, string profile)
         {
             if (surface.CoreWebView2 != null) return;
-            string root = global::Dashboard.SettingsStore.SecondaryFilePath();
+            string root = global::Dashboard.SettingsStore.BrowserDataPath();
             Directory.CreateDirectory(root);
             if (_environmentTask == null)
             {

@@ -63,12 +63,12 @@ namespace Dashboard
             {
                 format.Alignment = StringAlignment.Center;
                 format.LineAlignment = StringAlignment.Near;
-                graphics.DrawString(DateTime.Now.ToString(StringTable.GetCachedString105()), timeFont, brush, (RectangleF)new Rectangle(0, ScaleY(5), Width, ScaleY(26)), format);
+                graphics.DrawString(DateTime.Now.ToString(StringTable.GetCachedString105()), timeFont, brush, new Rectangle(0, ScaleY(5), Width, ScaleY(26)), format);
                 int barWidth = Math.Max(2, ScaleX(3));
                 int barGap = Math.Max(2, ScaleX(2));
                 int barsWidth = barWidth * 4 + barGap * 3;
                 int labelGap = Math.Max(3, ScaleX(4));
-                int labelWidth = (int)Math.Ceiling((double)graphics.MeasureString(StringTable.GetCachedString106(), signalFont).Width);
+                int labelWidth = (int)Math.Ceiling(graphics.MeasureString(StringTable.GetCachedString106(), signalFont).Width);
                 int totalWidth = barsWidth + labelGap + labelWidth;
                 int left = Math.Max(0, (Width - totalWidth) / 2);
                 int baseline = ScaleY(46);
@@ -77,7 +77,7 @@ namespace Dashboard
                     int barHeight = ScaleY(5 + bar * 4);
                     graphics.FillRectangle(brush, left + bar * (barWidth + barGap), baseline - barHeight, barWidth, barHeight);
                 }
-                graphics.DrawString(StringTable.GetCachedString106(), signalFont, brush, (RectangleF)new Rectangle(left + barsWidth + labelGap, ScaleY(30), labelWidth, ScaleY(22)), format);
+                graphics.DrawString(StringTable.GetCachedString106(), signalFont, brush, new Rectangle(left + barsWidth + labelGap, ScaleY(30), labelWidth, ScaleY(22)), format);
             }
         }
 
@@ -226,9 +226,9 @@ namespace Dashboard
 
         public static Rectangle CenterCoverRect(Rectangle bounds, Size size)
         {
-            float scale = Math.Max((float)bounds.Width / (float)size.Width, (float)bounds.Height / (float)size.Height);
-            int width = (int)Math.Ceiling((double)(size.Width * scale));
-            int height = (int)Math.Ceiling((double)(size.Height * scale));
+            float scale = Math.Max((float)bounds.Width / size.Width, (float)bounds.Height / size.Height);
+            int width = (int)Math.Ceiling(size.Width * scale);
+            int height = (int)Math.Ceiling(size.Height * scale);
             return new Rectangle(bounds.Left + (bounds.Width - width) / 2, bounds.Top + (bounds.Height - height) / 2, width, height);
         }
 

@@ -144,7 +144,7 @@ namespace Dashboard
                 LineAlignment = StringAlignment.Near
             })
             {
-                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString34(), Resources.StringTable.GetCachedString297()), font, brush, (float)this.Scaled(35), (float)this.Scaled(43));
+                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString34(), Resources.StringTable.GetCachedString297()), font, brush, this.Scaled(35), this.Scaled(43));
                 g.DrawString(Resources.StringTable.GetCachedString347(), font2, brush2, new System.Drawing.Rectangle(Math.Max(this.Scaled(300), this.Width - this.Scaled(260)), this.Scaled(48), this.Scaled(230), this.Scaled(24)), format);
             }
         }
@@ -226,7 +226,7 @@ namespace Dashboard
         {
             int centerX = bounds.Right - this.Scaled(37);
             int centerY = bounds.Top + bounds.Height / 2;
-            using (Pen pen = new Pen(Color.FromArgb(177, 193, 213), Math.Max(2f, (float)this.Scaled(2))))
+            using (Pen pen = new Pen(Color.FromArgb(177, 193, 213), Math.Max(2f, this.Scaled(2))))
             {
                 pen.StartCap = LineCap.Round;
                 pen.EndCap = LineCap.Round;
@@ -267,7 +267,7 @@ namespace Dashboard
             if (index == 0)
             {
                 System.Drawing.Rectangle rect = new System.Drawing.Rectangle(bounds.Left + this.Scaled(9), bounds.Top + this.Scaled(8), bounds.Width - this.Scaled(18), bounds.Height - this.Scaled(16));
-                using (Pen pen = new Pen(Color.White, Math.Max(1.4f, (float)this.Scaled(1))))
+                using (Pen pen = new Pen(Color.White, Math.Max(1.4f, this.Scaled(1))))
                 {
                     g.DrawEllipse(pen, rect);
                     g.DrawEllipse(pen, new System.Drawing.Rectangle(rect.Left + rect.Width / 3, rect.Top, rect.Width / 3, rect.Height));
@@ -327,9 +327,9 @@ namespace Dashboard
                     g.FillPath(brush5, path2);
                 }
             }
-            using (Pen pen3 = new Pen(Color.FromArgb(215, 71, 231, 255), Math.Max(1.5f, (float)this.Scaled(2))))
-            using (Pen pen4 = new Pen(Color.FromArgb(220, 255, 91, 207), Math.Max(1.5f, (float)this.Scaled(2))))
-            using (Pen pen5 = new Pen(Color.FromArgb(225, 255, 255, 255), Math.Max(1.2f, (float)this.Scaled(2))))
+            using (Pen pen3 = new Pen(Color.FromArgb(215, 71, 231, 255), Math.Max(1.5f, this.Scaled(2))))
+            using (Pen pen4 = new Pen(Color.FromArgb(220, 255, 91, 207), Math.Max(1.5f, this.Scaled(2))))
+            using (Pen pen5 = new Pen(Color.FromArgb(225, 255, 255, 255), Math.Max(1.2f, this.Scaled(2))))
             {
                 pen3.EndCap = LineCap.Round;
                 pen3.StartCap = LineCap.Round;
@@ -337,9 +337,9 @@ namespace Dashboard
                 pen4.StartCap = LineCap.Round;
                 pen5.EndCap = LineCap.Round;
                 pen5.StartCap = LineCap.Round;
-                g.DrawBezier(pen3, (float)(rect4.Left + this.Scaled(5)), (float)(rect4.Top + this.Scaled(31)), (float)(rect4.Left + this.Scaled(16)), (float)(rect4.Top + this.Scaled(4)), (float)(rect4.Right - this.Scaled(15)), (float)(rect4.Bottom - this.Scaled(3)), (float)(rect4.Right - this.Scaled(4)), (float)(rect4.Top + this.Scaled(23)));
-                g.DrawBezier(pen4, (float)(rect4.Left + this.Scaled(6)), (float)(rect4.Top + this.Scaled(19)), (float)(rect4.Left + this.Scaled(18)), (float)(rect4.Bottom - this.Scaled(2)), (float)(rect4.Right - this.Scaled(17)), (float)(rect4.Top + this.Scaled(1)), (float)(rect4.Right - this.Scaled(5)), (float)(rect4.Bottom - this.Scaled(18)));
-                g.DrawBezier(pen5, (float)(rect4.Left + this.Scaled(9)), (float)(rect4.Bottom - this.Scaled(13)), (float)(rect4.Left + this.Scaled(21)), (float)(rect4.Top + this.Scaled(13)), (float)(rect4.Right - this.Scaled(19)), (float)(rect4.Bottom - this.Scaled(9)), (float)(rect4.Right - this.Scaled(9)), (float)(rect4.Top + this.Scaled(12)));
+                g.DrawBezier(pen3, rect4.Left + this.Scaled(5), rect4.Top + this.Scaled(31), rect4.Left + this.Scaled(16), rect4.Top + this.Scaled(4), rect4.Right - this.Scaled(15), rect4.Bottom - this.Scaled(3), rect4.Right - this.Scaled(4), rect4.Top + this.Scaled(23));
+                g.DrawBezier(pen4, rect4.Left + this.Scaled(6), rect4.Top + this.Scaled(19), rect4.Left + this.Scaled(18), rect4.Bottom - this.Scaled(2), rect4.Right - this.Scaled(17), rect4.Top + this.Scaled(1), rect4.Right - this.Scaled(5), rect4.Bottom - this.Scaled(18));
+                g.DrawBezier(pen5, rect4.Left + this.Scaled(9), rect4.Bottom - this.Scaled(13), rect4.Left + this.Scaled(21), rect4.Top + this.Scaled(13), rect4.Right - this.Scaled(19), rect4.Bottom - this.Scaled(9), rect4.Right - this.Scaled(9), rect4.Top + this.Scaled(12));
             }
         }
 
@@ -349,7 +349,7 @@ namespace Dashboard
             using (Font font = GraphicsHelpers.CreateFont(Resources.StringTable.GetCachedString29(), 17f * this.MainScale))
             using (SolidBrush brush = new SolidBrush(Color.FromArgb(139, 156, 179)))
             {
-                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString355(), Resources.StringTable.GetCachedString356()), font, brush, (float)(rect.Left + this.Scaled(4)), (float)(rect.Top - this.Scaled(43)));
+                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString355(), Resources.StringTable.GetCachedString356()), font, brush, rect.Left + this.Scaled(4), rect.Top - this.Scaled(43));
             }
             using (GraphicsPath path = GraphicsHelpers.RoundedRectPath(rect, this.Scaled(22)))
             using (LinearGradientBrush brush2 = new LinearGradientBrush(rect, Color.FromArgb(201, 31, 38, 51), Color.FromArgb(178, 18, 25, 39), 90f))
@@ -367,8 +367,8 @@ namespace Dashboard
 
         private void ConfigureInput(System.Windows.Forms.NumericUpDown input, int minimum, int maximum)
         {
-            input.Minimum = (decimal)minimum;
-            input.Maximum = (decimal)maximum;
+            input.Minimum = minimum;
+            input.Maximum = maximum;
             input.Increment = new decimal(10);
             input.AutoSize = false;
             input.BorderStyle = BorderStyle.FixedSingle;
@@ -383,8 +383,8 @@ namespace Dashboard
         private void LoadWindowSize()
         {
             System.Drawing.Size size = SettingsStore.CurrentWindowSize();
-            this.widthInput.Value = Math.Max(this.widthInput.Minimum, Math.Min((decimal)size.Width, this.widthInput.Maximum));
-            this.heightInput.Value = Math.Max(this.heightInput.Minimum, Math.Min((decimal)size.Height, this.heightInput.Maximum));
+            this.widthInput.Value = Math.Max(this.widthInput.Minimum, Math.Min(size.Width, this.widthInput.Maximum));
+            this.heightInput.Value = Math.Max(this.heightInput.Minimum, Math.Min(size.Height, this.heightInput.Maximum));
         }
 
         private void UpdateLayout()
@@ -418,9 +418,9 @@ namespace Dashboard
             using (SolidBrush brush = new SolidBrush(Color.White))
             using (SolidBrush brush2 = new SolidBrush(Color.FromArgb(171, 187, 208)))
             {
-                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString359(), Resources.StringTable.GetCachedString360()), font, brush, (float)section.Left, (float)section.Top);
-                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString361(), Resources.StringTable.GetCachedString362()), font2, brush2, (float)widthBounds.Left, (float)(widthBounds.Top - this.Scaled(31)));
-                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString363(), Resources.StringTable.GetCachedString364()), font2, brush2, (float)heightBounds.Left, (float)(heightBounds.Top - this.Scaled(31)));
+                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString359(), Resources.StringTable.GetCachedString360()), font, brush, section.Left, section.Top);
+                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString361(), Resources.StringTable.GetCachedString362()), font2, brush2, widthBounds.Left, widthBounds.Top - this.Scaled(31));
+                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString363(), Resources.StringTable.GetCachedString364()), font2, brush2, heightBounds.Left, heightBounds.Top - this.Scaled(31));
             }
             this.PaintStepper(g, widthBounds, (int)this.widthInput.Value);
             this.PaintStepper(g, heightBounds, (int)this.heightInput.Value);
@@ -474,8 +474,8 @@ namespace Dashboard
             System.Drawing.Rectangle section = this.BrightnessSectionBounds();
             System.Drawing.Rectangle rect = this.SliderBounds(section);
             int brightness = SettingsStore.Brightness();
-            double ratio = (double)(brightness - SettingsStore.MinimumBrightness()) / (double)(SettingsStore.MaximumBrightness() - SettingsStore.MinimumBrightness());
-            int fillWidth = Math.Max(1, (int)Math.Round((double)rect.Width * ratio));
+            double ratio = (double)(brightness - SettingsStore.MinimumBrightness()) / (SettingsStore.MaximumBrightness() - SettingsStore.MinimumBrightness());
+            int fillWidth = Math.Max(1, (int)Math.Round(rect.Width * ratio));
             System.Drawing.Rectangle rect2 = new System.Drawing.Rectangle(rect.Left, rect.Top, fillWidth, rect.Height);
             int knobX = rect.Left + fillWidth;
             using (Font font = GraphicsHelpers.CreateFont(Resources.StringTable.GetCachedString29(), 20f * this.MainScale))
@@ -483,8 +483,8 @@ namespace Dashboard
             using (SolidBrush brush = new SolidBrush(Color.White))
             using (SolidBrush brush2 = new SolidBrush(Color.FromArgb(171, 187, 208)))
             {
-                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString370(), Resources.StringTable.GetCachedString371()), font, brush, (float)section.Left, (float)section.Top);
-                g.DrawString(brightness.ToString(CultureInfo.InvariantCulture) + Resources.StringTable.GetCachedString303(), font2, brush2, (float)(section.Right - this.Scaled(88)), (float)(section.Top + this.Scaled(1)));
+                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString370(), Resources.StringTable.GetCachedString371()), font, brush, section.Left, section.Top);
+                g.DrawString(brightness.ToString(CultureInfo.InvariantCulture) + Resources.StringTable.GetCachedString303(), font2, brush2, section.Right - this.Scaled(88), section.Top + this.Scaled(1));
             }
             using (GraphicsPath path = GraphicsHelpers.RoundedRectPath(rect, rect.Height / 2))
             using (SolidBrush brush3 = new SolidBrush(Color.FromArgb(61, 72, 89)))
@@ -505,15 +505,15 @@ namespace Dashboard
 
         private void PaintSun(System.Drawing.Graphics g, int centerX, int centerY, int size)
         {
-            using (Pen pen = new Pen(Color.FromArgb(157, 169, 186), Math.Max(1f, (float)this.Scaled(2))))
+            using (Pen pen = new Pen(Color.FromArgb(157, 169, 186), Math.Max(1f, this.Scaled(2))))
             {
                 g.DrawEllipse(pen, centerX - size / 2, centerY - size / 2, size, size);
                 for (int i = 0; i < 8; i++)
                 {
-                    double angle = (double)i * 3.141592653589793 / 4.0;
+                    double angle = i * Math.PI / 4.0;
                     int inner = size;
                     int outer = size + this.Scaled(7);
-                    g.DrawLine(pen, centerX + (int)Math.Round(Math.Cos(angle) * (double)inner), centerY + (int)Math.Round(Math.Sin(angle) * (double)inner), centerX + (int)Math.Round(Math.Cos(angle) * (double)outer), centerY + (int)Math.Round(Math.Sin(angle) * (double)outer));
+                    g.DrawLine(pen, centerX + (int)Math.Round(Math.Cos(angle) * inner), centerY + (int)Math.Round(Math.Sin(angle) * inner), centerX + (int)Math.Round(Math.Cos(angle) * outer), centerY + (int)Math.Round(Math.Sin(angle) * outer));
                 }
             }
         }
@@ -535,7 +535,7 @@ namespace Dashboard
             using (GraphicsPath path = GraphicsHelpers.RoundedRectPath(rect, rect.Width / 2))
             using (SolidBrush brush = new SolidBrush(Color.FromArgb(43, 53, 69)))
                 g.FillPath(brush, path);
-            using (Pen pen = new Pen(Color.FromArgb(220, 230, 242), Math.Max(2f, (float)this.ListScaled(2))))
+            using (Pen pen = new Pen(Color.FromArgb(220, 230, 242), Math.Max(2f, this.ListScaled(2))))
             {
                 pen.StartCap = LineCap.Round;
                 pen.EndCap = LineCap.Round;
@@ -550,8 +550,8 @@ namespace Dashboard
             using (SolidBrush brush2 = new SolidBrush(Color.White))
             using (SolidBrush brush3 = new SolidBrush(Color.FromArgb(165, 183, 205)))
             {
-                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString348(), Resources.StringTable.GetCachedString349()), font, brush2, (float)this.ListScaled(72), (float)this.ListScaled(8));
-                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString374(), Resources.StringTable.GetCachedString375()) + Resources.StringTable.GetCachedString376() + Localization.CurrentLanguageName, font2, brush3, (float)this.ListScaled(74), (float)this.ListScaled(54));
+                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString348(), Resources.StringTable.GetCachedString349()), font, brush2, this.ListScaled(72), this.ListScaled(8));
+                g.DrawString(Localization.Translate(Resources.StringTable.GetCachedString374(), Resources.StringTable.GetCachedString375()) + Resources.StringTable.GetCachedString376() + Localization.CurrentLanguageName, font2, brush3, this.ListScaled(74), this.ListScaled(54));
             }
             GraphicsState gstate = g.Save();
             g.SetClip(listBounds, CombineMode.Intersect);
@@ -608,7 +608,7 @@ namespace Dashboard
             {
                 int checkX = rect.Right - this.ListScaled(22);
                 int checkY = rect.Top + rect.Height / 2;
-                using (Pen pen = new Pen(Color.FromArgb(61, 155, 255), Math.Max(2f, (float)this.ListScaled(2))))
+                using (Pen pen = new Pen(Color.FromArgb(61, 155, 255), Math.Max(2f, this.ListScaled(2))))
                 {
                     pen.StartCap = LineCap.Round;
                     pen.EndCap = LineCap.Round;
@@ -738,7 +738,7 @@ namespace Dashboard
 
         private void StepInput(System.Windows.Forms.NumericUpDown input, int delta)
         {
-            decimal value = Math.Max(input.Minimum, Math.Min(input.Maximum, input.Value + (decimal)delta));
+            decimal value = Math.Max(input.Minimum, Math.Min(input.Maximum, input.Value + delta));
             input.Value = value;
             this.Invalidate(this.SettingsCardBounds());
         }
@@ -794,8 +794,8 @@ namespace Dashboard
         private void SetBrightnessFromX(int x)
         {
             System.Drawing.Rectangle slider = this.SliderBounds(this.BrightnessSectionBounds());
-            double ratio = Math.Max(0.0, Math.Min(1.0, (double)(x - slider.Left) / (double)slider.Width));
-            int brightness = SettingsStore.MinimumBrightness() + (int)Math.Round(ratio * (double)(SettingsStore.MaximumBrightness() - SettingsStore.MinimumBrightness()));
+            double ratio = Math.Max(0.0, Math.Min(1.0, (double)(x - slider.Left) / slider.Width));
+            int brightness = SettingsStore.MinimumBrightness() + (int)Math.Round(ratio * (SettingsStore.MaximumBrightness() - SettingsStore.MinimumBrightness()));
             SettingsStore.SetBrightness(brightness);
             this.Invalidate(this.BrightnessSectionBounds());
         }
@@ -925,26 +925,26 @@ namespace Dashboard
         {
             get
             {
-                return Math.Max(0.56f, Math.Min(1f, Math.Min((float)this.Width / 1400f, (float)this.Height / 960f)));
+                return Math.Max(0.56f, Math.Min(1f, Math.Min(this.Width / 1400f, this.Height / 960f)));
             }
         }
 
         private int Scaled(int value)
         {
-            return Math.Max(1, (int)Math.Round((double)((float)value * this.MainScale)));
+            return Math.Max(1, (int)Math.Round(value * this.MainScale));
         }
 
         private float ListScale
         {
             get
             {
-                return Math.Max(0.78f, Math.Min(1.1f, Math.Min((float)this.Width / 1146f, (float)this.Height / 710f)));
+                return Math.Max(0.78f, Math.Min(1.1f, Math.Min(this.Width / 1146f, this.Height / 710f)));
             }
         }
 
         private int ListScaled(int value)
         {
-            return Math.Max(1, (int)Math.Round((double)((float)value * this.ListScale)));
+            return Math.Max(1, (int)Math.Round(value * this.ListScale));
         }
 
         private void OnMouseEntered(object sender, System.EventArgs e)

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Web.Script.Serialization;
@@ -88,7 +87,6 @@ namespace Dashboard
             }
         }
 
-        [SpecialName]
         private static string GetBaseUrl()
         {
             return StringTable.GetCachedString592();

@@ -153,8 +153,7 @@ namespace Dashboard
         {
             for (int i = 0; i < 2; i++)
             {
-                System.Drawing.Rectangle rect = this.RowBounds(i);
-                this.PaintRow(g, i, rect);
+                this.PaintRow(g, i, this.RowBounds(i));
             }
         }
 
@@ -650,8 +649,7 @@ namespace Dashboard
         {
             if (this.showLanguages)
             {
-                System.Drawing.Rectangle rect = this.BackButtonBounds();
-                if (rect.Contains(e.Location))
+                if (this.BackButtonBounds().Contains(e.Location))
                 {
                     this.showLanguages = false;
                     this.languageScroll = 0;
@@ -663,8 +661,7 @@ namespace Dashboard
                 IList<Language> list = Localization.Languages;
                 for (int i = 0; i < list.Count; i++)
                 {
-                    System.Drawing.Rectangle rect2 = this.LanguageItemBounds(listBounds, i);
-                    if (listBounds.Contains(e.Location) && rect2.Contains(e.Location))
+                    if (listBounds.Contains(e.Location) && this.LanguageItemBounds(listBounds, i).Contains(e.Location))
                     {
                         this.SelectLanguage(list[i].Code);
                         return;
@@ -674,9 +671,7 @@ namespace Dashboard
             }
             else
             {
-                System.Drawing.Rectangle rect3 = this.RowsBounds();
-                System.Drawing.Rectangle rect4 = this.LanguageRowBounds(rect3);
-                if (rect4.Contains(e.Location))
+                if (this.LanguageRowBounds(this.RowsBounds()).Contains(e.Location))
                 {
                     this.showLanguages = true;
                     this.languageScroll = 0;
@@ -684,8 +679,7 @@ namespace Dashboard
                     this.Invalidate();
                     return;
                 }
-                System.Drawing.Rectangle rect5 = this.ResetButtonBounds();
-                if (rect5.Contains(e.Location))
+                if (this.ResetButtonBounds().Contains(e.Location))
                 {
                     SettingsStore.ClearPinned();
                     this.Invalidate();
@@ -695,34 +689,30 @@ namespace Dashboard
                     }
                     return;
                 }
-                System.Drawing.Rectangle rect6 = this.SizeSectionBounds();
-                System.Drawing.Rectangle widthBounds = this.WidthInputBounds(rect6);
-                System.Drawing.Rectangle heightBounds = this.HeightInputBounds(rect6);
-                System.Drawing.Rectangle rect7 = this.DecreaseButtonBounds(widthBounds);
-                if (rect7.Contains(e.Location))
+                System.Drawing.Rectangle section = this.SizeSectionBounds();
+                System.Drawing.Rectangle widthBounds = this.WidthInputBounds(section);
+                System.Drawing.Rectangle heightBounds = this.HeightInputBounds(section);
+                if (this.DecreaseButtonBounds(widthBounds).Contains(e.Location))
                 {
                     this.StepInput(this.widthInput, -10);
                     return;
                 }
-                System.Drawing.Rectangle rect8 = this.IncreaseButtonBounds(widthBounds);
-                if (rect8.Contains(e.Location))
+                if (this.IncreaseButtonBounds(widthBounds).Contains(e.Location))
                 {
                     this.StepInput(this.widthInput, 10);
                     return;
                 }
-                System.Drawing.Rectangle rect9 = this.DecreaseButtonBounds(heightBounds);
-                if (rect9.Contains(e.Location))
+                if (this.DecreaseButtonBounds(heightBounds).Contains(e.Location))
                 {
                     this.StepInput(this.heightInput, -10);
                     return;
                 }
-                System.Drawing.Rectangle rect10 = this.IncreaseButtonBounds(heightBounds);
-                if (rect10.Contains(e.Location))
+                if (this.IncreaseButtonBounds(heightBounds).Contains(e.Location))
                 {
                     this.StepInput(this.heightInput, 10);
                     return;
                 }
-                if (this.ApplyButtonBounds(rect6).Contains(e.Location))
+                if (this.ApplyButtonBounds(section).Contains(e.Location))
                 {
                     System.Drawing.Size size = SettingsStore.SetWindowSize(new System.Drawing.Size((int)this.widthInput.Value, (int)this.heightInput.Value));
                     this.LoadWindowSize();
@@ -738,8 +728,7 @@ namespace Dashboard
 
         private void StepInput(System.Windows.Forms.NumericUpDown input, int delta)
         {
-            decimal value = Math.Max(input.Minimum, Math.Min(input.Maximum, input.Value + delta));
-            input.Value = value;
+            input.Value = Math.Max(input.Minimum, Math.Min(input.Maximum, input.Value + delta));
             this.Invalidate(this.SettingsCardBounds());
         }
 

@@ -57,8 +57,7 @@ namespace Dashboard {
         }
 
         protected override void OnMouseClick(MouseEventArgs e) {
-            Rectangle zoomIn = ZoomInButtonRect();
-            if (zoomIn.Contains(e.Location)) {
+            if (ZoomInButtonRect().Contains(e.Location)) {
                 mapScale = Math.Min(0.22, mapScale * 1.22);
                 this.RefreshView();
             } else if (ZoomOutButtonRect().Contains(e.Location)) {

@@ -75,8 +75,7 @@ namespace Dashboard
             if (e.Button != MouseButtons.Left)
                 return;
 
-            Rectangle backRect = this.GetBackRect();
-            if (backRect.Contains(e.Location))
+            if (this.GetBackRect().Contains(e.Location))
             {
                 this.Commit();
                 if (Confirmed != null)
